@@ -1,0 +1,9 @@
+namespace Dorrira.Core.Base
+{
+    public abstract class ViewModelBase : ObservableObject
+    {
+        protected ViewModelBase()
+        {
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Dorrira.Core.Licensing;
+
+internal class LicenseService
+{
+}

@@ -1,0 +1,9 @@
+namespace Dorrira.Core.Licensing;
+
+public enum LicenseType
+{
+    Free,
+    Standard,
+    Pro,
+    Enterprise
+}

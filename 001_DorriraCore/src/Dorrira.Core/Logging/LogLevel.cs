@@ -1,0 +1,10 @@
+namespace Dorrira.Core.Logging;
+
+public enum LogLevel
+{
+    Debug,
+    Info,
+    Warning,
+    Error,
+    Critical
+}

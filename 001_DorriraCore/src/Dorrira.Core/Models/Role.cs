@@ -1,0 +1,8 @@
+namespace Dorrira.Core.Models;
+
+public enum Role
+{
+    User,
+    Admin,
+    RootAdmin
+}

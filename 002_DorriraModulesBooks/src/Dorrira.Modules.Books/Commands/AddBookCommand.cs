@@ -1,0 +1,14 @@
+using CommunityToolkit.Mvvm.Input;
+using Microsoft.Extensions.DependencyInjection;
+using Dorrira.Core.Models;
+using Dorrira.Core.Services;
+using Dorrira.Modules.Books.Models;
+using Dorrira.Modules.Books.Services;
+using Dorrira.Modules.Books.ViewModels;
+
+namespace Dorrira.Modules.Books.Commands
+{
+    public class AddBookCommand
+    {
+    }
+}

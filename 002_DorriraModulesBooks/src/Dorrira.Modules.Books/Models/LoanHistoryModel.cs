@@ -1,0 +1,6 @@
+namespace Dorrira.Modules.Books.Models
+{
+    public class LoanHistoryModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dorrira.Modules.Books.Models
+{
+    public class IsbnLookupResult
+    {
+        public IsbnLookupResult()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using Dorrira.Core;
+namespace Dorrira.Modules.Books.Services
+{
+    public class IExportService
+    {
+        public IExportService()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Dorrira.Core;
+
+namespace Dorrira.Modules.Books.Services
+{
+    public class PdfExportService : IExportService
+    {
+        public PdfExportService()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Dorrira.Modules.Visions;
+
+public partial class VisionView : UserControl
+{
+    public VisionView()
+    {
+        InitializeComponent();
+    }
+}

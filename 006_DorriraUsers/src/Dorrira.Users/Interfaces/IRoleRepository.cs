@@ -1,0 +1,8 @@
+using Dorrira.Users.Services;
+using Dorrira.Users.Models  ;
+
+namespace Dorrira.Users.Interfaces;
+
+internal class IRoleRepository
+{
+}

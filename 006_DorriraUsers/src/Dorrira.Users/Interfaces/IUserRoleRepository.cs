@@ -1,0 +1,8 @@
+using Dorrira.Users.Models;
+using Dorrira.Users.Services;
+
+namespace Dorrira.Users.Interfaces;
+
+internal class IUserRoleRepository
+{
+}
