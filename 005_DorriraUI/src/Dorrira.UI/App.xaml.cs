@@ -10,11 +10,9 @@ using System.Windows;
 using Microsoft.Extensions.DependencyInjection;
 using Dorrira.Core;
 using Dorrira.Core.Auth;
-using Dorrira.Core.Auth.Models;
 using Dorrira.Core.Interfaces;
 using Dorrira.Core.Licensing;
 using Dorrira.Core.Models;
-using Dorrira.Core.Models.Auth;
 using Dorrira.Core.ModuleManagement;
 using Dorrira.Core.Navigation;
 using Dorrira.Core.Services;
@@ -302,7 +300,7 @@ public partial class App : Application
 
         foreach (var module in modules)
         {
-            if (module.RequiresAdmin && user.Role < UserRole.Admin)
+            if (module.RequiresAdmin && user.Role < Role.Admin)
                 continue;
 
             ModuleRegistry.RegisterModule(module);

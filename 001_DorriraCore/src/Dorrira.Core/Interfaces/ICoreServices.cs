@@ -41,7 +41,7 @@ public interface ICoreServices
     event Action MasterDatabaseStatusChanged;
     event Action TenantDatabaseStatusChanged;
 
-    MasterTenant SelectedTenant { get; set; }
+    TenantRecord SelectedTenant { get; set; }
     event Action TenantChanged;
     void RaiseTenantChanged();
 

@@ -1,3 +1,4 @@
+using Dorrira.Core.Auth;
 using Dorrira.Core.Logging;
 
 namespace Dorrira.Core.Models;
@@ -8,7 +9,7 @@ public class StartupResult
     public string ErrorCode { get; set; } = string.Empty;
     public string ErrorMessage { get; set; } = string.Empty;
     public Tenant? Tenant { get; set; }
-    public UserRecord? User { get; set; }
+    public MasterUser? User { get; set; }
 
     public List<string> Messages { get; set; } = new();
 
@@ -28,7 +29,7 @@ public class StartupResult
     // --------------------------------------------------------
     // SUCCESS mit User
     // --------------------------------------------------------
-    public static StartupResult Ok(Tenant tenant, UserRecord user)
+    public static StartupResult Ok(Tenant tenant, MasterUser user)
     {
         return new StartupResult
         {

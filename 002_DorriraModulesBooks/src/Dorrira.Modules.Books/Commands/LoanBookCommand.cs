@@ -1,11 +1,9 @@
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
-using Dorrira.Core.Interaction;
 using Dorrira.Core.Models;
 using Dorrira.Core.Services;
 using Dorrira.Modules.Books.Models;
 using Dorrira.Modules.Books.Services;
-using From = Dorrira.Core.Interaction.From;
 
 namespace Dorrira.Modules.Books.Commands
 {

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
-using Dorrira.Core.Interaction;
 using Dorrira.Core.Models;
 using Dorrira.Modules.Books.Models;
 using Dorrira.Modules.Books.Services;

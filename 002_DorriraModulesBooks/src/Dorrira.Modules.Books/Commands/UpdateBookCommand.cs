@@ -2,11 +2,9 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
 using Dorrira.Core.Models;
 using Dorrira.Core.Services;
-using Dorrira.Modules.Books.Messages;
 using Dorrira.Modules.Books.Models;
 using Dorrira.Modules.Books.Services;
 using Dorrira.Modules.Books.ViewModels;
-using Dorrira.Modules.Books.ViewModels.Overlays;
 
 namespace Dorrira.Modules.Books.Commands
 {

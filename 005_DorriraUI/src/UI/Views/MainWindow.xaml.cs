@@ -21,7 +21,7 @@ namespace Dorrira.UI.Views
 
             if (DataContext is ShellViewModel shell && shell.IsLogout)
             {
-                ((App)Application.Current).ShowLogin(isRelogin: true);
+                ((App)Application.Current).ShowLogin(isLogout: true);
             }
             else
             {
