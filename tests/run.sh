@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
-# Test command: starts a MariaDB server of its own on 127.0.0.1 (own data folder and port),
-# hands it to the tests through environment variables, runs dotnet test and stops
+# Test command: starts a MariaDB server of its own on 127.0.0.1 (own data folder and port)
+# and the Open Library stand-in (stubs/OpenLibraryStub), hands both to the tests through
+# environment variables, runs dotnet test and stops
 # everything it started, also on failure. Settings and logs go to a temporary folder.
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
@@ -40,6 +41,19 @@ mariadb --no-defaults --socket="$work/db.sock" -u "$me" -e "
 
 export DORRIRA_TEST_DB_HOST=127.0.0.1 DORRIRA_TEST_DB_PORT="$db_port"
 export DORRIRA_TEST_DB_USER=dorrira DORRIRA_TEST_DB_PASSWORD=dorrira-test
+# ── Open Library stand-in (also serves the update check's latest.json) ──
+stub_port=$(free_port)
+dotnet build "$root/stubs/OpenLibraryStub" -o "$work/stub" --nologo -v q > "$work/stub-build.log" 2>&1 \
+  || { cat "$work/stub-build.log"; exit 1; }
+dotnet "$work/stub/OpenLibraryStub.dll" "$stub_port" > "$work/stub.log" 2>&1 &
+pids+=($!)
+for _ in $(seq 1 60); do
+  curl -s -o /dev/null "http://127.0.0.1:$stub_port/" && break
+  sleep 0.5
+done
+export DORRIRA_OPENLIBRARY_URL="http://127.0.0.1:$stub_port"
+export DORRIRA_UPDATE_URL="http://127.0.0.1:$stub_port/update/latest.json"
+
 export XDG_CONFIG_HOME="$work/config"
 mkdir -p "$XDG_CONFIG_HOME"
 

@@ -18,7 +18,7 @@ public class StartupTests
     [Fact]
     public async Task FirstStartWithoutSettingsRequiresSetup()
     {
-        var core = new CoreServices(new LogService(), new NavigationStore(), new JsonConfigService(), new CryptoService());
+        var core = TestDb.PlainCore();
 
         var result = await new StartupFlowService(core, core.LogService).RunAsync();
 
@@ -71,7 +71,7 @@ public class StartupTests
     [Fact]
     public void UpdateLicenseReplacesTheLicenseAndRaisesTheEvent()
     {
-        var core = new CoreServices(new LogService(), new NavigationStore(), new JsonConfigService(), new CryptoService());
+        var core = TestDb.PlainCore();
         Assert.Equal(LicenseType.Free, core.License.Type);
         var raised = false;
         core.LicenseChanged += () => raised = true;
@@ -126,12 +126,12 @@ public class StartupTests
     [Fact]
     public void SavedAppSettingsLoadAgain()
     {
-        var core = new CoreServices(new LogService(), new NavigationStore(), new JsonConfigService(), new CryptoService());
+        var core = TestDb.PlainCore();
         core.AppSettings.Tenants.Add(new TenantModel { Name = "bib", DatabaseSettings = new DatabaseSettings { Host = "db", Database = "bib" } });
         core.AppSettings.SelectedTenant = "bib";
         core.SaveAppSettings();
 
-        var again = new CoreServices(new LogService(), new NavigationStore(), new JsonConfigService(), new CryptoService());
+        var again = TestDb.PlainCore();
         again.LoadAppSettings();
 
         Assert.Equal("bib", again.AppSettings.SelectedTenant);
@@ -141,7 +141,7 @@ public class StartupTests
     [Fact]
     public void DashboardActionIsKeptAndRaised()
     {
-        var core = new CoreServices(new LogService(), new NavigationStore(), new JsonConfigService(), new CryptoService());
+        var core = TestDb.PlainCore();
         (string Module, string Action, DateTime Timestamp)? raised = null;
         core.DashboardActionRaised += a => raised = a;
 
@@ -154,7 +154,7 @@ public class StartupTests
 
     private static ModuleRegistry NewRegistry(string path, out ModuleLoader loader)
     {
-        var core = new CoreServices(new LogService(), new NavigationStore(), new JsonConfigService(), new CryptoService());
+        var core = TestDb.PlainCore();
         var provider = new ServiceCollection().BuildServiceProvider();
         var registry = new ModuleRegistry(path, core, provider);
         loader = new ModuleLoader(path, registry, provider);

@@ -29,10 +29,13 @@ public static class TestDb
         return Settings(name);
     }
 
+    public static CoreServices PlainCore() =>
+        new(new LogService(), new NavigationStore(), new JsonConfigService(), new CryptoService());
+
     // CoreServices wie App sie baut, mit einer frischen Datenbank als gewähltem Tenant
     public static async Task<CoreServices> NewCoreAsync()
     {
-        var core = new CoreServices(new LogService(), new NavigationStore(), new JsonConfigService(), new CryptoService());
+        var core = PlainCore();
         var db = await CreateFreshAsync();
         core.AppSettings.Tenants.Add(new TenantModel { Name = db.Database, DatabaseSettings = db });
         core.AppSettings.SelectedTenant = db.Database;

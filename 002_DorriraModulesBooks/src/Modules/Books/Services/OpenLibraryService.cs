@@ -11,6 +11,7 @@ namespace Dorrira.Modules.Books.Services
     public class OpenLibraryService : IOpenLibraryService
     {
         private readonly HttpClient _http = new HttpClient();
+        private static readonly string BaseUrl = Environment.GetEnvironmentVariable("DORRIRA_OPENLIBRARY_URL") ?? "https://openlibrary.org";
         private readonly ILoggingService _log;
 
         public OpenLibraryService(ILoggingService log)
@@ -84,7 +85,7 @@ namespace Dorrira.Modules.Books.Services
         // ---------------------------------------------------------
         private async Task<OpenLibraryRaw?> GetBookRawAsync(string isbn)
         {
-            string url = $"https://openlibrary.org/isbn/{isbn}.json";
+            string url = $"{BaseUrl}/isbn/{isbn}.json";
             return await _http.GetFromJsonAsync<OpenLibraryRaw>(url);
         }
 
@@ -107,7 +108,7 @@ namespace Dorrira.Modules.Books.Services
         {
             _log.LogInfo("OpenLibrary", "Author-API: Lade Autor " + authorKey);
 
-            string url = "https://openlibrary.org" + authorKey + ".json";
+            string url = BaseUrl + authorKey + ".json";
             var author = await _http.GetFromJsonAsync<OpenLibraryAuthor>(url);
             return author?.name;
         }
@@ -117,7 +118,7 @@ namespace Dorrira.Modules.Books.Services
         // ---------------------------------------------------------
         private async Task<OpenLibraryEdition?> GetEditionAsync(string editionKey)
         {
-            string url = "https://openlibrary.org" + editionKey + ".json";
+            string url = BaseUrl + editionKey + ".json";
             return await _http.GetFromJsonAsync<OpenLibraryEdition>(url);
         }
 
@@ -126,7 +127,7 @@ namespace Dorrira.Modules.Books.Services
         // ---------------------------------------------------------
         private async Task<OpenLibraryWork?> GetWorkAsync(string workKey)
         {
-            string url = "https://openlibrary.org" + workKey + ".json";
+            string url = BaseUrl + workKey + ".json";
             return await _http.GetFromJsonAsync<OpenLibraryWork>(url);
         }
 
