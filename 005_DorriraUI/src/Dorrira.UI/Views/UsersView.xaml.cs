@@ -21,8 +21,10 @@ public partial class UsersView : UserControl
         Loaded += UsersView_Loaded;
     }
 
-    private void UsersView_Loaded(object sender, RoutedEventArgs e)
+    private async void UsersView_Loaded(object sender, RoutedEventArgs e)
     {
+        if (DataContext is UsersViewModel vm)
+            await vm.ReloadAsync();
     }
 
     private void CreateUser_Click(object sender, RoutedEventArgs e)

@@ -10,7 +10,7 @@ namespace Dorrira.UI.Services
 {
     internal static class UpdateService
     {
-        private const string UpdateUrl = "https://update-server.example/update/stable/latest.json?v=2";
+        private static readonly string UpdateUrl = Environment.GetEnvironmentVariable("DORRIRA_UPDATE_URL") ?? "https://update-server.example/update/stable/latest.json?v=2";
 
         // ---------------------------------------------
         // Debug-Logger (schreibt nach %AppData%\Sileris\logs\update.log)

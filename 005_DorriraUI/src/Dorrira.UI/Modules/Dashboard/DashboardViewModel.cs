@@ -84,6 +84,8 @@ class DashboardViewModel : INotifyPropertyChanged
             RecentLogs.Add(e);
 
         _logService.EntryAdded += OnEntryAdded;
+        foreach (var action in _core.DashboardActions) OnDashboardAction(action);
+        _core.DashboardActionRaised += OnDashboardAction;
         _core.RaiseDashboardAction("Dashboard", "Dashboard geladen");
 
         RefreshModuleStatus(_moduleRegistry);
@@ -96,6 +98,9 @@ class DashboardViewModel : INotifyPropertyChanged
         if (RecentLogs.Count > 20)
             RecentLogs.RemoveAt(RecentLogs.Count - 1);
     }
+    private void OnDashboardAction((string Module, string Action, DateTime Timestamp) a) =>
+        LastActions.Insert(0, new DashboardAction { Module = a.Module, Action = a.Action, Timestamp = a.Timestamp });
+
     private async Task RefreshStatusAsync()
     {
         if (_status == null) return;

@@ -1,0 +1,8 @@
+namespace Dorrira.UI.Services
+{
+    public enum ThemeType
+    {
+        Light,
+        Dark
+    }
+}
