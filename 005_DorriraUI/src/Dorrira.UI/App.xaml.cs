@@ -105,6 +105,8 @@ public partial class App : Application
         _core = _provider.GetRequiredService<CoreServices>();
         _core.ModuleRegistry = ModuleRegistry;
         _core.LoadAppSettings();
+        _provider.GetRequiredService<ThemeService>().SetTheme(
+            _provider.GetRequiredService<UISettingsService>().Settings.Theme == "Dark" ? ThemeType.Dark : ThemeType.Light);
 
         var splashVm = new SplashScreenViewModel();
         var splash = new Views.SplashScreen { DataContext = splashVm };
