@@ -147,6 +147,9 @@ public class BookManagerViewModel : ViewModelBase
 
     private void OpenBorrowOverlay(BookModel book)
     {
+        if (book == null)
+            return;
+
         OverlayRequested?.Invoke(book, false, true); // false = kein neues Buch, true = Borrow-Modus
     }
 }
