@@ -19,6 +19,14 @@ public class UiTests
         return secure;
     }
 
+    // Ein Server, der auf diesem Port nicht läuft
+    private static DatabaseSettings Unreachable()
+    {
+        var db = TestDb.Settings();
+        db.Port = 1;
+        return db;
+    }
+
     [Fact]
     public async Task LoginRefusesEmptyAndWrongPasswordAndClosesOnSuccess()
     {
@@ -84,6 +92,10 @@ public class UiTests
         vm.ConfirmPassword = "neu";
         await vm.SaveAsync();
         Assert.True((await core.AuthService.LoginAsync("admin", "neu")).IsSuccess);
+
+        core.MasterMySql.Configure(Unreachable());
+        await vm.SaveAsync();
+        Assert.Equal("Passwort konnte nicht geändert werden.", vm.ErrorMessage);
     }
 
     [Fact]
@@ -108,6 +120,13 @@ public class UiTests
         await vm.ReturnAsync();
         var back = await service.GetByIdAsync(book.Id);
         Assert.Equal((false, null, null), (back.IsBorrowed, back.BorrowedBy, back.BorrowedAt));
+
+        // Datenbank nicht erreichbar: Fehlermeldung, das geteilte Modell bleibt beim gespeicherten Stand
+        core.TenantMySql.Configure(Unreachable());
+        var failing = new BookBorrowOverlayViewModel(back, service, core.LogService, core) { BorrowerName = "Dora" };
+        await failing.BorrowAsync();
+        Assert.Equal("Buch konnte nicht gespeichert werden.", failing.ErrorMessage);
+        Assert.Equal((false, null, null), (back.IsBorrowed, back.BorrowedBy, back.BorrowedAt));
     }
 
     [Fact]
@@ -121,6 +140,10 @@ public class UiTests
         await vm.DisableAsync(admin);
 
         Assert.Equal("Benutzer ist deaktiviert.", (await core.AuthService.LoginAsync("admin", TestDb.Settings().Password)).Error);
+
+        core.MasterMySql.Configure(Unreachable());
+        await vm.ActivateAsync(admin);
+        Assert.Contains(core.LogService.Entries, e => e.Message.StartsWith("Fehler beim Aktivieren"));
     }
 
     [Fact]

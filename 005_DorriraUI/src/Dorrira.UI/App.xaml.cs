@@ -128,12 +128,14 @@ public partial class App : Application
                 // Falls Datenbank noch nicht existiert →
                 if (!master.Success)
                 {
+                    var cancelled = false;
                     await Dispatcher.InvokeAsync(() =>
                     {
 
                         var dialog = new SetupDialog();
                         if (dialog.ShowDialog() != true)
                         {
+                            cancelled = true;
                             Application.Current.Shutdown();
                             return;
                         }
@@ -159,6 +161,9 @@ public partial class App : Application
                         _core.SaveAppSettings();
 
                     });
+                    if (cancelled)
+                        return;
+
                     flow = new StartupFlowService(_core, _core.LogService);
 
                     master = await flow.RunAsync();

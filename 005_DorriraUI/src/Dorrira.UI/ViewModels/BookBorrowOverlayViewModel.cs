@@ -15,6 +15,7 @@ public class BookBorrowOverlayViewModel : ViewModelBase
     private readonly IBookService _service;
     private readonly ILoggingService _logger;
     private readonly CoreServices _core;
+    private readonly (bool IsBorrowed, string BorrowedBy, DateTime? BorrowedAt) _saved;
     private string _errorMessage = string.Empty;
 
     public BookModel Book { get; }
@@ -38,6 +39,7 @@ public class BookBorrowOverlayViewModel : ViewModelBase
         _service = service;
         _logger = logger;
         _core = core;
+        _saved = (book.IsBorrowed, book.BorrowedBy, book.BorrowedAt);
 
         BorrowCommand = new RelayCommand(async _ => await BorrowAsync());
         ReturnCommand = new RelayCommand(async _ => await ReturnAsync());
@@ -69,8 +71,19 @@ public class BookBorrowOverlayViewModel : ViewModelBase
 
     private async Task SaveAsync(string action)
     {
-        await _service.UpdateAsync(Book);
-        await _service.AddHistoryAsync(Book.Id.ToString(), action, _core.AuthService.CurrentUser?.Email ?? string.Empty);
+        try
+        {
+            await _service.UpdateAsync(Book);
+            await _service.AddHistoryAsync(Book.Id.ToString(), action, _core.AuthService.CurrentUser?.Email ?? string.Empty);
+        }
+        catch (Exception ex)
+        {
+            // Gespeicherten Stand wiederherstellen: die Buchliste teilt dieses Modell
+            (Book.IsBorrowed, Book.BorrowedBy, Book.BorrowedAt) = _saved;
+            ErrorMessage = "Buch konnte nicht gespeichert werden.";
+            _logger.LogError("Books", "Fehler beim Speichern: " + ex.Message);
+            return;
+        }
         _logger.LogInfo("Books", $"{Book.Title}: {action}");
 
         ReloadAction?.Invoke();

@@ -56,7 +56,17 @@ public class ChangePasswordOverlayViewModel : ViewModelBase
             return;
         }
 
-        await _userService.ChangePasswordAsync(_user.Id, NewPassword);
+        try
+        {
+            await _userService.ChangePasswordAsync(_user.Id, NewPassword);
+        }
+        catch (Exception ex)
+        {
+            ErrorMessage = "Passwort konnte nicht geändert werden.";
+            _log.LogError("Settings", "Fehler beim Ändern des Passworts: " + ex.Message);
+            return;
+        }
+
         _log.LogInfo("Settings", $"Passwort geändert für {_user.Email}");
         _core.RaiseDashboardAction("Einstellungen", "Passwort geändert");
         CloseAction?.Invoke();

@@ -8,6 +8,7 @@ using Dorrira.Core.Base;
 using Dorrira.Core.Commands;
 using Dorrira.Core.Interfaces;
 using Dorrira.Core.Models;
+using Dorrira.UI.Services;
 using Dorrira.UI.Views;
 using Dorrira.Users.Interfaces;
 
@@ -61,19 +62,46 @@ public class UsersViewModel : ViewModelBase
 
     public async Task ActivateAsync(MasterUser user)
     {
-        await _userService.ActivateUserAsync(user.Id);
+        try
+        {
+            await _userService.ActivateUserAsync(user.Id);
+        }
+        catch (Exception ex)
+        {
+            _log.LogError("Users", "Fehler beim Aktivieren: " + ex.Message);
+            SnackbarService.Show("Benutzer konnte nicht aktiviert werden.");
+            return;
+        }
         ReloadAction?.Invoke();
     }
 
     public async Task DisableAsync(MasterUser user)
     {
-        await _userService.DisableUserAsync(user.Id);
+        try
+        {
+            await _userService.DisableUserAsync(user.Id);
+        }
+        catch (Exception ex)
+        {
+            _log.LogError("Users", "Fehler beim Deaktivieren: " + ex.Message);
+            SnackbarService.Show("Benutzer konnte nicht deaktiviert werden.");
+            return;
+        }
         ReloadAction?.Invoke();
     }
 
     public async Task DeleteAsync(MasterUser user)
     {
-        await _userService.DeleteUserAsync(user.Id);
+        try
+        {
+            await _userService.DeleteUserAsync(user.Id);
+        }
+        catch (Exception ex)
+        {
+            _log.LogError("Users", "Fehler beim Löschen: " + ex.Message);
+            SnackbarService.Show("Benutzer konnte nicht gelöscht werden.");
+            return;
+        }
         _log.LogWarning("Users", $"Benutzer gelöscht: {user.Email}");
         ReloadAction?.Invoke();
     }
@@ -92,7 +120,16 @@ public class UsersViewModel : ViewModelBase
         if (_editingUser == null)
             return;
 
-        await _userService.UpdateUserAsync(_editingUser.Id, EditRole, EditIsActive);
+        try
+        {
+            await _userService.UpdateUserAsync(_editingUser.Id, EditRole, EditIsActive);
+        }
+        catch (Exception ex)
+        {
+            _log.LogError("Users", "Fehler beim Speichern: " + ex.Message);
+            SnackbarService.Show("Benutzer konnte nicht gespeichert werden.");
+            return;
+        }
         CloseEdit();
         ReloadAction?.Invoke();
     }

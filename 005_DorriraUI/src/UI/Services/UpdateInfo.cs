@@ -5,5 +5,6 @@ namespace Dorrira.UI.Services
     {
         public string Version { get; set; } = string.Empty;
         public string Url { get; set; } = string.Empty;
+        public string Sha256 { get; set; } = string.Empty;
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Net.Http;
+using System.Security.Cryptography;
 using System.Text.Json;
 using System.Threading.Tasks;
 
@@ -70,6 +71,14 @@ namespace Dorrira.UI.Services
 
                 var zipPath = await DownloadUpdateAsync(info.Url);
                 Log($"ZIP heruntergeladen: {zipPath}");
+
+                // Nur ein ZIP mit der SHA-256-Prüfsumme aus latest.json wird installiert
+                var hash = Convert.ToHexString(SHA256.HashData(await File.ReadAllBytesAsync(zipPath)));
+                if (!hash.Equals(info.Sha256, StringComparison.OrdinalIgnoreCase))
+                {
+                    Log("Fehler: Prüfsumme des Updates stimmt nicht – Update verworfen.");
+                    return;
+                }
 
                 var extractPath = ExtractUpdate(zipPath);
                 Log($"ZIP extrahiert nach: {extractPath}");

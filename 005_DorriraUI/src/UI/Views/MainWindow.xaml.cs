@@ -18,6 +18,7 @@ namespace Dorrira.UI.Views
         protected override void OnClosed(EventArgs e)
         {
             base.OnClosed(e);
+            SnackbarService.ShowRequested -= ShowSnackbar;
 
             if (DataContext is ShellViewModel shell && shell.IsLogout)
             {
@@ -39,7 +40,7 @@ namespace Dorrira.UI.Views
 
             var fadeOut = new DoubleAnimation(1, 0, TimeSpan.FromMilliseconds(500))
             {
-                BeginTime = TimeSpan.Zero
+                BeginTime = TimeSpan.FromSeconds(3)
             };
             fadeOut.Completed += (s, e) =>
             {
@@ -47,7 +48,7 @@ namespace Dorrira.UI.Views
                 GlobalSnackbar.Opacity = 0;
             };
 
-            GlobalSnackbar.BeginAnimation(OpacityProperty, fadeOut);
+            GlobalSnackbar.BeginAnimation(OpacityProperty, fadeOut, HandoffBehavior.Compose);
         }
     }
 }

@@ -48,17 +48,18 @@ namespace Dorrira.UI.Modules.Settings
             _activeTenant = _core.AppSettings.Tenants
                 .FirstOrDefault(t => t.Name == _core.AppSettings.SelectedTenant)!;
 
+            _isDarkTheme = _themeService.CurrentTheme == ThemeType.Dark;
+            ChangePasswordCommand = new RelayCommand(_ => OpenPasswordOverlay());
+
             if (_activeTenant is null)
             {
                 SnackbarService.Show("Kein aktiver Tenant gefunden.");
                 return;
             }
 
-            _isDarkTheme = _themeService.CurrentTheme == ThemeType.Dark;
             LoadTenantDb();
 
             SaveCommand = new RelayCommand(Save);
-            ChangePasswordCommand = new RelayCommand(_ => OpenPasswordOverlay());
         }
 
         // -----------------------------
