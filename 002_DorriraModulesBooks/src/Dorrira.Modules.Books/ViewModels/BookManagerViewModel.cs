@@ -140,7 +140,15 @@ public class BookManagerViewModel : ViewModelBase
         if (book == null)
             return;
 
-        await _service.DeleteAsync(book.Id);
+        try
+        {
+            await _service.DeleteAsync(book.Id);
+        }
+        catch (Exception ex)
+        {
+            _logger.LogError("Books", "Fehler beim Löschen: " + ex.Message);
+            return;
+        }
         _logger.LogWarning("Books", "Buch gelöscht: " + book.Title);
         await ReloadAsync();
     }

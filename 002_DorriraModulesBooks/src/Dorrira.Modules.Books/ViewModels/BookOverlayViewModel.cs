@@ -52,7 +52,7 @@ public class BookOverlayViewModel : ViewModelBase
         {
             _statusMessage = value;
             OnPropertyChanged(nameof(StatusMessage));
-            OnPropertyChanged(nameof(StatusMessage));
+            OnPropertyChanged(nameof(ShouldShowStatus));
         }
     }
 

@@ -109,8 +109,16 @@ namespace Dorrira.Modules.Books.Services
             _log.LogInfo("OpenLibrary", "Author-API: Lade Autor " + authorKey);
 
             string url = BaseUrl + authorKey + ".json";
-            var author = await _http.GetFromJsonAsync<OpenLibraryAuthor>(url);
-            return author?.name;
+            try
+            {
+                var author = await _http.GetFromJsonAsync<OpenLibraryAuthor>(url);
+                return author?.name;
+            }
+            catch (HttpRequestException ex)
+            {
+                _log.LogWarning("OpenLibrary", "Author-API: " + ex.Message);
+                return null;
+            }
         }
 
         // ---------------------------------------------------------
@@ -128,7 +136,15 @@ namespace Dorrira.Modules.Books.Services
         private async Task<OpenLibraryWork?> GetWorkAsync(string workKey)
         {
             string url = BaseUrl + workKey + ".json";
-            return await _http.GetFromJsonAsync<OpenLibraryWork>(url);
+            try
+            {
+                return await _http.GetFromJsonAsync<OpenLibraryWork>(url);
+            }
+            catch (HttpRequestException ex)
+            {
+                _log.LogWarning("OpenLibrary", "Work-API: " + ex.Message);
+                return null;
+            }
         }
 
         // ---------------------------------------------------------
