@@ -162,7 +162,8 @@ public class StartupTests
     }
 
     // Jedes IModule nennt UserControl; solche Typen laden ohne WPF (Linux) nicht,
-    // daher hier nur: kein Ordner und ein Ordner ohne Module registrieren nichts.
+    // daher hier nur: kein Ordner und ein Ordner ohne Module registrieren nichts,
+    // eine DLL, die sich nicht laden lässt, bricht das Laden nicht ab.
     [Fact]
     public void ModuleLoaderRegistersNothingWithoutModules()
     {
@@ -173,6 +174,7 @@ public class StartupTests
 
         Directory.CreateDirectory(folder);
         File.Copy(Path.Combine(AppContext.BaseDirectory, "Dapper.dll"), Path.Combine(folder, "Dapper.dll"));
+        File.WriteAllText(Path.Combine(folder, "Defekt.dll"), "keine Assembly");
         loader.LoadModules();
         Assert.Empty(registry.Modules);
     }

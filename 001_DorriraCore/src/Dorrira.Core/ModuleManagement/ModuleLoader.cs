@@ -28,11 +28,19 @@ public class ModuleLoader
 
         foreach (var file in Directory.GetFiles(_modulesPath, "*.dll"))
         {
-            var moduleTypes = Assembly.LoadFrom(file).GetTypes()
-                .Where(t => typeof(IModule).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface);
+            try
+            {
+                var moduleTypes = Assembly.LoadFrom(file).GetTypes()
+                    .Where(t => typeof(IModule).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface);
 
-            foreach (var type in moduleTypes)
-                _registry.RegisterModule((IModule)ActivatorUtilities.CreateInstance(_provider, type));
+                foreach (var type in moduleTypes)
+                    _registry.RegisterModule((IModule)ActivatorUtilities.CreateInstance(_provider, type));
+            }
+            catch (Exception ex)
+            {
+                // Defekte DLL überspringen, die übrigen Module werden weiter geladen
+                _provider.GetService<ILoggingService>()?.LogError("Module", $"{Path.GetFileName(file)} nicht geladen: {ex.Message}");
+            }
         }
     }
 }
