@@ -62,46 +62,22 @@ public class UsersViewModel : ViewModelBase
 
     public async Task ActivateAsync(MasterUser user)
     {
-        try
-        {
-            await _userService.ActivateUserAsync(user.Id);
-        }
-        catch (Exception ex)
-        {
-            _log.LogError("Users", "Fehler beim Aktivieren: " + ex.Message);
-            SnackbarService.Show("Benutzer konnte nicht aktiviert werden.");
+        if (!await TryAsync(() => _userService.ActivateUserAsync(user.Id), "Aktivieren", "aktiviert"))
             return;
-        }
         ReloadAction?.Invoke();
     }
 
     public async Task DisableAsync(MasterUser user)
     {
-        try
-        {
-            await _userService.DisableUserAsync(user.Id);
-        }
-        catch (Exception ex)
-        {
-            _log.LogError("Users", "Fehler beim Deaktivieren: " + ex.Message);
-            SnackbarService.Show("Benutzer konnte nicht deaktiviert werden.");
+        if (!await TryAsync(() => _userService.DisableUserAsync(user.Id), "Deaktivieren", "deaktiviert"))
             return;
-        }
         ReloadAction?.Invoke();
     }
 
     public async Task DeleteAsync(MasterUser user)
     {
-        try
-        {
-            await _userService.DeleteUserAsync(user.Id);
-        }
-        catch (Exception ex)
-        {
-            _log.LogError("Users", "Fehler beim Löschen: " + ex.Message);
-            SnackbarService.Show("Benutzer konnte nicht gelöscht werden.");
+        if (!await TryAsync(() => _userService.DeleteUserAsync(user.Id), "Löschen", "gelöscht"))
             return;
-        }
         _log.LogWarning("Users", $"Benutzer gelöscht: {user.Email}");
         ReloadAction?.Invoke();
     }
@@ -120,18 +96,26 @@ public class UsersViewModel : ViewModelBase
         if (_editingUser == null)
             return;
 
+        if (!await TryAsync(() => _userService.UpdateUserAsync(_editingUser.Id, EditRole, EditIsActive), "Speichern", "gespeichert"))
+            return;
+        CloseEdit();
+        ReloadAction?.Invoke();
+    }
+
+    // Dienstaufruf; ein Fehler wird geloggt und angezeigt, statt den Befehl abstürzen zu lassen
+    private async Task<bool> TryAsync(Func<Task> call, string action, string done)
+    {
         try
         {
-            await _userService.UpdateUserAsync(_editingUser.Id, EditRole, EditIsActive);
+            await call();
+            return true;
         }
         catch (Exception ex)
         {
-            _log.LogError("Users", "Fehler beim Speichern: " + ex.Message);
-            SnackbarService.Show("Benutzer konnte nicht gespeichert werden.");
-            return;
+            _log.LogError("Users", $"Fehler beim {action}: " + ex.Message);
+            SnackbarService.Show($"Benutzer konnte nicht {done} werden.");
+            return false;
         }
-        CloseEdit();
-        ReloadAction?.Invoke();
     }
 
     private void CloseEdit()
