@@ -213,7 +213,7 @@ public partial class App : Application
                 splashVm.UpdateStatus("Lade Lizenz...", 25);
                 await Task.Delay(200);
 
-                var _tenant =
+                var tenantRecord =
                     await _core.MasterMySql.QuerySingleAsync<TenantRecord>(
                         @"SELECT 
                 id AS Id,
@@ -234,7 +234,7 @@ public partial class App : Application
 
                 _core.UpdateLicense(new LicenseModel
                 {
-                    Type = _tenant.LicenseType switch
+                    Type = tenantRecord.LicenseType switch
                     {
                         "Free" => LicenseType.Free,
                         "Standard" => LicenseType.Standard,
@@ -242,7 +242,7 @@ public partial class App : Application
                         "Enterprise" => LicenseType.Enterprise,
                         _ => LicenseType.Free
                     },
-                    ValidUntil = _tenant.ValidUntil
+                    ValidUntil = tenantRecord.ValidUntil
                 });
 
                 // ───── MODULE LOADING ─────

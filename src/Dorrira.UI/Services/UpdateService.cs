@@ -1,4 +1,5 @@
 using Dorrira.Core.Models;
+using Dorrira.Core.Versioning;
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -14,7 +15,7 @@ namespace Dorrira.UI.Services
         private static readonly string UpdateUrl = Environment.GetEnvironmentVariable("DORRIRA_UPDATE_URL") ?? "https://update-server.example/update/stable/latest.json?v=2";
 
         // ---------------------------------------------
-        // Debug-Logger (schreibt nach %AppData%\Sileris\logs\update.log)
+        // Debug-Logger (schreibt nach %AppData%\Dorrira\logs\update.log)
         // ---------------------------------------------
         private static void Log(string message)
         {
@@ -33,7 +34,7 @@ namespace Dorrira.UI.Services
         // ---------------------------------------------
         // Aktuelle App-Version (MUSS mit csproj übereinstimmen)
         // ---------------------------------------------
-        private const string AppVersion = "1.0.2";
+        private const string AppVersion = AppInfo.Version;
 
         // ---------------------------------------------
         // Hauptmethode

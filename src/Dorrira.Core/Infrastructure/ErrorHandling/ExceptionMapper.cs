@@ -19,7 +19,7 @@ namespace Dorrira.Core.Infrastructure.ErrorHandling
 
                 IOException => (ErrorCategory.Storage, ErrorCode.Storage, ex.Message),
 
-                MySqlException MySqlEx => (ErrorCategory.Database, ErrorCode.Database, ex.Message),
+                MySqlException => (ErrorCategory.Database, ErrorCode.Database, ex.Message),
 
                 _ => (ErrorCategory.System, ErrorCode.System, ex.Message)
             };

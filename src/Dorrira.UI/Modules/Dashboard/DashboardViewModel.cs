@@ -149,23 +149,23 @@ class DashboardViewModel : INotifyPropertyChanged
 
         foreach (var module in registry.Modules)
         {
-            bool esHatBuch = true;
+            bool hasView = true;
 
             try
             {
                 // prüfe, ob das Modul eine CreateView bereitstellt
-                esHatBuch = new Func<UserControl>(module.CreateView) != null;
+                hasView = new Func<UserControl>(module.CreateView) != null;
             }
             catch
             {
-                esHatBuch = false;
+                hasView = false;
             }
 
             ModuleStatuses.Add(new ModuleStatusViewModel
             {
                 Name = module.Name,
                 IsActive = true,
-                IsConsistent = esHatBuch
+                IsConsistent = hasView
             });
         }
     }
